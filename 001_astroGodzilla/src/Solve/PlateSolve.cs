@@ -1,0 +1,13 @@
+using astroGodzilla.FITextensions;
+using astroGodzilla.Settings;
+
+namespace astroGodzilla.Solve
+{
+    /// <summary>
+    /// Empty placeholder with no members.
+    /// </summary>
+    public class PlateSolve
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+using astroGodzilla.Settings;
+using astroGodzilla.FITextensions;
+
+namespace astroGodzilla.Solve
+{
+    /// <summary>
+    /// Empty placeholder with no members.
+    /// </summary>
+    public class astrometry
+    {
+
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+
+namespace MaxIm;
+
+internal sealed partial class _ApplicEvents_EventProvider : _ApplicEvents_Event, IDisposable
+{
+	private IConnectionPointContainer m_ConnectionPointContainer;
+
+	private ArrayList? m_aEventSinkHelpers;
+
+	private IConnectionPoint? m_ConnectionPoint;
+
+	/// <summary>
+	/// Binds the application event connection point on demand; add_Notify calls it whenever
+	/// m_ConnectionPoint is null.
+	/// </summary>
+	private void Init()
+	{
+		IConnectionPoint? pCP = null;
+		Guid riid = new Guid(new byte[] { 181, 12, 43, 228, 40, 46, 67, 66, 137, 212, 42, 14, 80, 238, 139, 66 });
+		m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
+		m_ConnectionPoint = (IConnectionPoint)pCP;
+		m_aEventSinkHelpers = new ArrayList();
+	}
+
+	public void add_Notify(_ApplicEvents_NotifyEventHandler handler)
+	{
+		lock (this)
+		{
+			if (m_ConnectionPoint == null)
+			{
+				Init();
+			}
+
+			_ApplicEvents_SinkHelper obj = new _ApplicEvents_SinkHelper();
+			int pdwCookie = 0;
+			// Advise must succeed before the sink is stored, so a failed Advise leaves the list
+			// unchanged.
+			m_ConnectionPoint!.Advise(obj, out pdwCookie);
+			obj.m_dwCookie = pdwCookie;
+			obj.m_NotifyDelegate = handler;
+			m_aEventSinkHelpers!.Add(obj);
+		}
+	}
+
+	public void remove_Notify(_ApplicEvents_NotifyEventHandler handler)
+	{
+		lock (this)
+		{
+			if (m_aEventSinkHelpers == null)
+			{
+				return;
+			}
+
+			int count = m_aEventSinkHelpers.Count;
+			int num = 0;
+			if (0 >= count)
+			{
+				return;
+			}
+
+			while (true)
+			{
+				_ApplicEvents_SinkHelper? obj = (_ApplicEvents_SinkHelper?)m_aEventSinkHelpers[num];
+				if (obj!.m_NotifyDelegate != null && ((obj!.m_NotifyDelegate!.Equals(handler)) ? true : false))
+				{
+					m_aEventSinkHelpers.RemoveAt(num);
+					m_ConnectionPoint!.Unadvise(obj.m_dwCookie);
+					if (count > 1)
+					{
+						// count is the size before RemoveAt; with other sinks left, the connection
+						// stays open.
+						break;
+					}
+					// The last sink is gone, so the connection is released and the next add starts
+					// over with Init.
+					Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+					break;
+				}
+
+				num++;
+				if (num >= count)
+				{
+					return;
+				}
+			}
+		}
+	}
+
+	public _ApplicEvents_EventProvider(object container)
+	{
+		m_ConnectionPointContainer = (IConnectionPointContainer)container;
+	}
+
+	public void Dispose()
+	{
+		Finalize();
+		GC.SuppressFinalize(this);
+	}
+}

@@ -1,0 +1,103 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+
+namespace MaxIm;
+
+internal sealed partial class _CameraEvents_EventProvider : _CameraEvents_Event, IDisposable
+{
+	private IConnectionPointContainer m_ConnectionPointContainer;
+
+	private ArrayList? m_aEventSinkHelpers;
+
+	private IConnectionPoint? m_ConnectionPoint;
+
+	/// <summary>
+	/// Runs on first subscription only; binds to the camera event connection point and starts an
+	/// empty sink list.
+	/// </summary>
+	private void Init()
+	{
+		IConnectionPoint? pCP = null;
+		Guid riid = new(new byte[] { 224, 20, 20, 245, 197, 113, 70, 74, 158, 219, 208, 234, 0, 67, 142, 165 });
+		m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
+		m_ConnectionPoint = (IConnectionPoint)pCP;
+		m_aEventSinkHelpers = new ArrayList();
+	}
+
+	public void add_Notify(_CameraEvents_NotifyEventHandler handler)
+	{
+		lock (this)
+		{
+			if (m_ConnectionPoint == null)
+			{
+				Init();
+			}
+
+			// One sink and cookie per subscription, so adding the same handler twice needs two
+			// removals.
+			_CameraEvents_SinkHelper obj = new _CameraEvents_SinkHelper();
+			int pdwCookie = 0;
+			m_ConnectionPoint!.Advise(obj, out pdwCookie);
+			obj.m_dwCookie = pdwCookie;
+			obj.m_NotifyDelegate = handler;
+			m_aEventSinkHelpers!.Add(obj);
+		}
+	}
+
+	public void remove_Notify(_CameraEvents_NotifyEventHandler handler)
+	{
+		lock (this)
+		{
+			if (m_aEventSinkHelpers == null)
+			{
+				return;
+			}
+
+			int count = m_aEventSinkHelpers.Count;
+			int num = 0;
+			if (0 >= count)
+			{
+				return;
+			}
+
+			while (true)
+			{
+				_CameraEvents_SinkHelper? obj = (_CameraEvents_SinkHelper?)m_aEventSinkHelpers[num];
+				if (obj!.m_NotifyDelegate != null && ((obj!.m_NotifyDelegate!.Equals(handler)) ? true : false))
+				{
+					m_aEventSinkHelpers.RemoveAt(num);
+					m_ConnectionPoint!.Unadvise(obj.m_dwCookie);
+					// count was read before RemoveAt, so count 1 means no sinks remain and the
+					// connection point is released; the next add calls Init again.
+					if (count > 1)
+					{
+						break;
+					}
+					Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+					break;
+				}
+
+				num++;
+				if (num >= count)
+				{
+					return;
+				}
+			}
+		}
+	}
+
+	public _CameraEvents_EventProvider(object container)
+	{
+		m_ConnectionPointContainer = (IConnectionPointContainer)container;
+	}
+
+	public void Dispose()
+	{
+		Finalize();
+		GC.SuppressFinalize(this);
+	}
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
+
+namespace MaxIm;
+
+internal sealed partial class _DocumentEvents_EventProvider : _DocumentEvents_Event, IDisposable
+{
+	private IConnectionPointContainer m_ConnectionPointContainer;
+
+	private ArrayList? m_aEventSinkHelpers;
+
+	private IConnectionPoint? m_ConnectionPoint;
+
+	/// <summary>
+	/// Called only while no connection point is held: finds the document event connection point and
+	/// creates an empty sink list.
+	/// </summary>
+	private void Init()
+	{
+		IConnectionPoint? pCP = null;
+		Guid riid = new(new byte[] { 9, 205, 202, 194, 72, 218, 65, 71, 145, 14, 222, 251, 65, 61, 240, 42 });
+		m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
+		m_ConnectionPoint = (IConnectionPoint)pCP;
+		m_aEventSinkHelpers = new ArrayList();
+	}
+
+	public void add_Notify(_DocumentEvents_NotifyEventHandler handler)
+	{
+		lock (this)
+		{
+			if (m_ConnectionPoint == null)
+			{
+				Init();
+			}
+
+			// Every add advises a fresh sink, so the same handler subscribed twice is called twice
+			// per event.
+			_DocumentEvents_SinkHelper obj = new _DocumentEvents_SinkHelper();
+			int pdwCookie = 0;
+			m_ConnectionPoint!.Advise(obj, out pdwCookie);
+			obj.m_dwCookie = pdwCookie;
+			obj.m_NotifyDelegate = handler;
+			m_aEventSinkHelpers!.Add(obj);
+		}
+	}
+
+	public void remove_Notify(_DocumentEvents_NotifyEventHandler handler)
+	{
+		lock (this)
+		{
+			if (m_aEventSinkHelpers == null)
+			{
+				return;
+			}
+
+			// Only the first sink whose delegate equals handler is removed.
+			int count = m_aEventSinkHelpers.Count;
+			int num = 0;
+			if (0 >= count)
+			{
+				return;
+			}
+
+			while (true)
+			{
+				_DocumentEvents_SinkHelper? obj = (_DocumentEvents_SinkHelper?)m_aEventSinkHelpers[num];
+				if (obj!.m_NotifyDelegate != null && ((obj!.m_NotifyDelegate!.Equals(handler)) ? true : false))
+				{
+					m_aEventSinkHelpers.RemoveAt(num);
+					m_ConnectionPoint!.Unadvise(obj.m_dwCookie);
+					if (count > 1)
+					{
+						break;
+					}
+					// Last sink gone: the connection point is released and both fields nulled so
+					// the next add reconnects.
+					Marshal.ReleaseComObject(m_ConnectionPoint);
+					m_ConnectionPoint = null;
+					m_aEventSinkHelpers = null;
+					break;
+				}
+
+				num++;
+				if (num >= count)
+				{
+					return;
+				}
+			}
+		}
+	}
+
+	public _DocumentEvents_EventProvider(object container)
+	{
+		m_ConnectionPointContainer = (IConnectionPointContainer)container;
+	}
+
+	public void Dispose()
+	{
+		Finalize();
+		GC.SuppressFinalize(this);
+	}
+}
