@@ -1,0 +1,6 @@
+namespace astroGodzilla.Entity
+{
+    public class config
+    {
+    }
+}
