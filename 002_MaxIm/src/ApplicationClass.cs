@@ -91,4 +91,7 @@ public class ApplicationClass : IApplication, Application, _ApplicEvents_Event
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
 	[DispId(37)]
 	public virtual extern int CreateCalibrationGroups([MarshalAs(UnmanagedType.BStr)] [In] string FilePaths, [In] CombineType CombineMethod, [In] DarkFrameScalingType DarkScaling, [In] bool Boxcar);
+
+	[method: MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+	public virtual extern event _ApplicEvents_NotifyEventHandler Notify;
 }

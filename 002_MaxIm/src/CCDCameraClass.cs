@@ -107,4 +107,127 @@ public class CCDCameraClass : ICCDCamera, CCDCamera, _CameraEvents_Event
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
 	[DispId(125)]
 	public virtual extern void RestoreCachedExposureSettings();
+
+	/// <summary>
+	/// MaxIm DL's documentation gives no dispatch ids for the properties below, so they carry none.
+	/// True links MaxIm DL to the camera; the other camera members need the link.
+	/// </summary>
+	public virtual extern bool LinkEnabled
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		set;
+	}
+
+	/// <summary>
+	/// A VARIANT holding an array of strings, one per filter wheel position, in slot order.
+	/// </summary>
+	public virtual extern object FilterNames
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		[return: MarshalAs(UnmanagedType.Struct)]
+		get;
+	}
+
+	/// <summary>
+	/// The filter wheel position, counted from 0 in FilterNames' order.
+	/// </summary>
+	public virtual extern short Filter
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		set;
+	}
+
+	public virtual extern short BinX
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		set;
+	}
+
+	public virtual extern short BinY
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		set;
+	}
+
+	/// <summary>
+	/// True when the camera bins X and Y independently, so BinY must be set on its own.
+	/// </summary>
+	public virtual extern bool XYBinning
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+	}
+
+	/// <summary>
+	/// False from Expose until the frame has been read out.
+	/// </summary>
+	public virtual extern bool ImageReady
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+	}
+
+	/// <summary>
+	/// The document of the last frame read out.
+	/// </summary>
+	public virtual extern Document Document
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		[return: MarshalAs(UnmanagedType.Interface)]
+		get;
+	}
+
+	public virtual extern bool CoolerOn
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		set;
+	}
+
+	/// <summary>
+	/// Degrees Celsius.
+	/// </summary>
+	public virtual extern double TemperatureSetpoint
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		set;
+	}
+
+	/// <summary>
+	/// The sensor temperature in degrees Celsius.
+	/// </summary>
+	public virtual extern double Temperature
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+	}
+
+	/// <summary>
+	/// Percent of the cooler's full power.
+	/// </summary>
+	public virtual extern double CoolerPower
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+	}
+
+	public virtual extern CameraStatusCode CameraStatus
+	{
+		[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+		get;
+	}
+
+	[method: MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+	public virtual extern event _CameraEvents_NotifyEventHandler Notify;
 }

@@ -475,5 +475,19 @@ namespace MaxIm
         [MethodImpl(MethodImplOptions.InternalCall | MethodImplOptions.PreserveSig)]
         [DispId(99)]
         void WaveletFilter([In] WaveletFilterType Type, [MarshalAs(UnmanagedType.Struct)] [In] object ScaleFactors, [In] float Residual);
+
+        /// <summary>
+        /// The name shown in the image window's title. MaxIm DL's documentation gives no dispatch
+        /// id for it, so it carries none.
+        /// </summary>
+        string DisplayName
+        {
+            [MethodImpl(MethodImplOptions.InternalCall | MethodImplOptions.PreserveSig)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall | MethodImplOptions.PreserveSig)]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
     }
 }

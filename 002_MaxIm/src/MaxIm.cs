@@ -315,5 +315,125 @@ namespace MaxIm
         [DispId(125)]
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         void RestoreCachedExposureSettings();
+
+        /// <summary>
+        /// MaxIm DL's documentation gives no dispatch ids for the properties below, so they carry
+        /// none. True links MaxIm DL to the camera; the other camera members need the link.
+        /// </summary>
+        bool LinkEnabled
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            set;
+        }
+
+        /// <summary>
+        /// A VARIANT holding an array of strings, one per filter wheel position, in slot order.
+        /// </summary>
+        object FilterNames
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.Struct)]
+            get;
+        }
+
+        /// <summary>
+        /// The filter wheel position, counted from 0 in FilterNames' order.
+        /// </summary>
+        short Filter
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            set;
+        }
+
+        short BinX
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            set;
+        }
+
+        short BinY
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            set;
+        }
+
+        /// <summary>
+        /// True when the camera bins X and Y independently, so BinY must be set on its own.
+        /// </summary>
+        bool XYBinning
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        /// <summary>
+        /// False from Expose until the frame has been read out.
+        /// </summary>
+        bool ImageReady
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        /// <summary>
+        /// The document of the last frame read out.
+        /// </summary>
+        Document Document
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
+        bool CoolerOn
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            set;
+        }
+
+        /// <summary>
+        /// Degrees Celsius.
+        /// </summary>
+        double TemperatureSetpoint
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            set;
+        }
+
+        /// <summary>
+        /// The sensor temperature in degrees Celsius.
+        /// </summary>
+        double Temperature
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        /// <summary>
+        /// Percent of the cooler's full power.
+        /// </summary>
+        double CoolerPower
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        CameraStatusCode CameraStatus
+        {
+            [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
+            get;
+        }
     }
 }

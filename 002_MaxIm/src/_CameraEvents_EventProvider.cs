@@ -90,6 +90,43 @@ internal sealed partial class _CameraEvents_EventProvider : _CameraEvents_Event,
 		}
 	}
 
+	/// <summary>
+	/// C# keeps the names add_Notify and remove_Notify for event accessors, so the interface's
+	/// event is implemented explicitly and its accessors hand over to those methods.
+	/// </summary>
+	event _CameraEvents_NotifyEventHandler _CameraEvents_Event.Notify
+	{
+		add { add_Notify(value); }
+		remove { remove_Notify(value); }
+	}
+
+#pragma warning disable CS0465
+	/// <summary>
+	/// Called by Dispose: unadvises every sink still held and releases the connection point, so
+	/// a second call finds nothing to do. The name is the one Dispose calls; it is not a
+	/// destructor.
+	/// </summary>
+	public void Finalize()
+	{
+		lock (this)
+		{
+			if (m_ConnectionPoint == null)
+			{
+				return;
+			}
+
+			foreach (_CameraEvents_SinkHelper obj in m_aEventSinkHelpers!)
+			{
+				m_ConnectionPoint.Unadvise(obj.m_dwCookie);
+			}
+
+			Marshal.ReleaseComObject(m_ConnectionPoint);
+			m_ConnectionPoint = null;
+			m_aEventSinkHelpers = null;
+		}
+	}
+#pragma warning restore CS0465
+
 	public _CameraEvents_EventProvider(object container)
 	{
 		m_ConnectionPointContainer = (IConnectionPointContainer)container;
