@@ -11,7 +11,6 @@ using System.Diagnostics;
 using System.Timers;
 using System.Globalization;
 using System.Threading;
-using INIFileParser.Sample;
 using IniParser.Model;
 using Microsoft.Win32;
 

@@ -3,18 +3,13 @@ using System.Windows.Forms;
 using System.Drawing;
 using MaxIm;
 using System.Data.SQLite;
-using INIFileParser;
 using ASCOM;
 using ASCOM.DriverAccess;
 using ASCOM.Utilities;
 using ASCOM.DeviceInterface;
 using ASCOM.Astrometry;
-using ASCOM.Astrometry.AstroTypes;
 using ASCOM.Astrometry.Transform;
-using cfitsio;
 using phd2simple;
-using fMaxim;
-using fPHDGuiding;
 
 namespace astroGodzilla
 {
@@ -114,31 +109,31 @@ namespace astroGodzilla
             try{
                 switch(Globals.god.maxim.CameraStatus)
                 {
-                    case CameraStatusCode.cdNoCamera:
+                    case CameraStatusCode.csNoCamera:
                         return "Нет камеры";
-                    case CameraStatusCode.cdError:
+                    case CameraStatusCode.csError:
                         return "Ошибка камеры";
-                    case CameraStatusCode.cdIdle:
+                    case CameraStatusCode.csIdle:
                         return "Ожидает (idle)";
-                    case CameraStatusCode.cdExposing:
+                    case CameraStatusCode.csExposing:
                         return "Снимает кадр";
-                    case CameraStatusCode.cdReading:
+                    case CameraStatusCode.csReading:
                         return "Читает";
-                    case CameraStatusCode.cdDownloading:
+                    case CameraStatusCode.csDownloading:
                         return "Скачивает";
-                    case CameraStatusCode.cdFlushing:
+                    case CameraStatusCode.csFlushing:
                         return "Чистит (flush)";
-                    case CameraStatusCode.cdWaiting:
+                    case CameraStatusCode.csWaiting:
                         return "Ожидает (delay)";
-                    case CameraStatusCode.cdTakingAutoDark:
+                    case CameraStatusCode.csExposingAutoDark:
                         return "Снимает автоДарк";
-                    case CameraStatusCode.cdTakingBias:
+                    case CameraStatusCode.csExposingBias:
                         return "Снимает BIAS";
-                    case CameraStatusCode.cdTakingDark:
+                    case CameraStatusCode.csExposingDark:
                         return "Снимает DARK";
-                    case CameraStatusCode.cdTakingFlat:
+                    case CameraStatusCode.csExposingFlat:
                         return "Снимает FLAT";
-                    case CameraStatusCode.cdWaitingFilter:
+                    case CameraStatusCode.csFilterWheelMoving:
                         return "Ждёт поворота колеса";
                     default:
                         return "N/A";

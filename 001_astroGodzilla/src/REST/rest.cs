@@ -8,18 +8,13 @@ using MaxIm;
 using System.Data.SQLite;
 using Newtonsoft.Json;
 
-using INIFileParser;
 using ASCOM;
 using ASCOM.DriverAccess;
 using ASCOM.Utilities;
 using ASCOM.DeviceInterface;
 using ASCOM.Astrometry;
-using ASCOM.Astrometry.AstroTypes;
 using ASCOM.Astrometry.Transform;
-using cfitsio;
 using phd2simple;
-using fMaxim;
-using fPHDGuiding;
 using System.Text.RegularExpressions;
 
 namespace astroGodzilla.REST

@@ -4,18 +4,13 @@ using System.Windows.Forms;
 using MaxIm;
 using System.Data.SQLite;
 
-using INIFileParser;
 using ASCOM;
 using ASCOM.DriverAccess;
 using ASCOM.Utilities;
 using ASCOM.DeviceInterface;
 using ASCOM.Astrometry;
-using ASCOM.Astrometry.AstroTypes;
 using ASCOM.Astrometry.Transform;
-using cfitsio;
 using phd2simple;
-using fMaxim;
-using fPHDGuiding;
 
 namespace astroGodzilla.Repo
 {

@@ -1,5 +1,3 @@
-using astroGodzilla.FITextensions;
-using astroGodzilla.Settings;
 
 namespace astroGodzilla.Solve
 {

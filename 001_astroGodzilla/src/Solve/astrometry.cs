@@ -1,5 +1,3 @@
-using astroGodzilla.Settings;
-using astroGodzilla.FITextensions;
 
 namespace astroGodzilla.Solve
 {
