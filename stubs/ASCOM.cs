@@ -16,13 +16,6 @@ namespace ASCOM.DeviceInterface
     }
 }
 
-namespace ASCOM.Astrometry.AstroTypes
-{
-    // The program names this namespace in using directives without using any of its types; a
-    // namespace only exists in a referenced assembly if it holds a type, hence this empty one.
-    internal static class Namespace { }
-}
-
 namespace ASCOM.Utilities
 {
     public class Util
