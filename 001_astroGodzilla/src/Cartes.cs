@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Text.RegularExpressions;
 
 namespace astroGodzilla
 {
@@ -18,18 +17,14 @@ namespace astroGodzilla
         public Cartes(string _file)
         {
             file = _file;
-            foreach (string line in File.ReadAllLines(file))
+            foreach (string text in File.ReadAllLines(file))
             {
-                if (line.Length < 32) continue;
-                // RA and Dec may be wider than their columns, so the rest is split on blanks: RA,
-                // Dec, the note's words, and the tasks last.
-                Match m = Regex.Match(line.Substring(32), @"^\s*(\S+)\s+(\S+)\s*(.*?)\s*(\S*)$");
+                string line = text.PadRight(84);
                 double ra, dec;
-                if (!m.Success
-                    || !double.TryParse(m.Groups[1].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out ra)
-                    || !double.TryParse(m.Groups[2].Value, NumberStyles.Float, CultureInfo.InvariantCulture, out dec))
+                if (!double.TryParse(line.Substring(32, 10), NumberStyles.Float, CultureInfo.InvariantCulture, out ra)
+                    || !double.TryParse(line.Substring(42, 10), NumberStyles.Float, CultureInfo.InvariantCulture, out dec))
                     continue;
-                targets.Add(new Target(line.Substring(0, 32).Trim(), m.Groups[3].Value, ra, dec, Task.parseTasks(m.Groups[4].Value)));
+                targets.Add(new Target(line.Substring(0, 32).Trim(), line.Substring(52, 32).Trim(), ra, dec, Task.parseTasks(line.Substring(84).Trim())));
             }
         }
 
