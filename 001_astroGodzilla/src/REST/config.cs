@@ -33,10 +33,10 @@ namespace astroGodzilla.REST
             string data)
         {
             Dictionary<string, object> response = new Dictionary<string, object> { };
-            // Side effects run before the new value is stored, so changeFolder would see the old
-            // fitFolder here, unlike updatePack, which stores first.
-            updateRefresh(id);
+            // The new value is stored before the side effects run, as in updatePack, so
+            // changeFolder sees the new fitFolder.
             Globals.setConfig(id, data);
+            updateRefresh(id);
 
             response.Add("status", 200);
             return Encoding.UTF8.GetBytes(GetUnicodeString(JsonConvert.SerializeObject(response)));

@@ -36,5 +36,16 @@ namespace astroGodzilla.Repo
             command.Parameters.Add(new SQLiteParameter("@alias", alias.aliasName));
             return command.ExecuteNonQuery() > 0;
         }
+
+        /// <summary>
+        /// Adds a filter value with an empty name unless it is there already; true when added.
+        /// </summary>
+        public bool create(string aliasName)
+        {
+            SQLiteCommand command = Globals.db.conn.CreateCommand();
+            command.CommandText = "INSERT OR IGNORE INTO alias (alias, name) VALUES (@alias, '')";
+            command.Parameters.Add(new SQLiteParameter("@alias", aliasName));
+            return command.ExecuteNonQuery() > 0;
+        }
     }
 }
