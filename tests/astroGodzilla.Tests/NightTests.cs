@@ -105,6 +105,8 @@ namespace astroGodzilla.Tests
         public void Dispose()
         {
             form?.Close();
+            // Threads of this night still log; a closed window must not take their lines.
+            Globals.form = null;
             Globals.god = null;
             if (phd2 != null && !phd2.HasExited) phd2.Kill();
         }
