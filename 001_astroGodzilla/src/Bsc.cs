@@ -2,6 +2,7 @@ using ASCOM.Utilities;
 using System;
 using System.Data;
 using System.Data.SQLite;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 
@@ -24,12 +25,12 @@ namespace astroGodzilla
         {
             try
             {
-                SQLiteCommand cmd = new SQLiteCommand("SELECT count(HR) c from bsc", conn);
-                SQLiteDataReader rdr = cmd.ExecuteReader();
+                using SQLiteCommand cmd = new SQLiteCommand("SELECT count(HR) c from bsc", conn);
+                using SQLiteDataReader rdr = cmd.ExecuteReader();
                 if (rdr.Read())
                 {
-                    // Any existing row means the table counts as filled, so a load interrupted
-                    // partway is never completed on later runs.
+                    // Any existing row means the table counts as filled; the load is one
+                    // transaction, so one interrupted partway leaves it empty for the next run.
                     if (Convert.ToInt32(rdr["c"]) > 0)
                     {
                         return;
@@ -44,6 +45,7 @@ namespace astroGodzilla
             // full reload.
             form.log(0, "BSC - База пустая, заполняю");
             int count = 0;
+            using SQLiteTransaction transaction = conn.BeginTransaction();
             using (FileStream fs = File.OpenRead("C:\\ASTRO\\Godzilla\\bsc5.dat"))
             {
                 using (StreamReader reader = new StreamReader(fs))
@@ -51,7 +53,7 @@ namespace astroGodzilla
                     string line;
                     while ((line = reader.ReadLine()) != null)
                     {
-                        fillBscLine(line);
+                        if (!fillBscLine(line)) continue;
                         count+=1;
                         if (count % 1000 == 0)
                         {
@@ -60,10 +62,11 @@ namespace astroGodzilla
                     }
                 }
             }
+            transaction.Commit();
             form.log(0, "BSC - заполнил базу, добавил звёзд: " + count);
         }
 
-        private void fillBscLine(string line)
+        private bool fillBscLine(string line)
         {
             Util util = new Util();
             try
@@ -83,20 +86,22 @@ namespace astroGodzilla
                 // The three-character degrees field includes the sign, so southern declinations
                 // come out negative.
                 cmd.Parameters.Add("@DEC", DbType.Double).Value = util.DMSToDegrees(line.Substring(83, 3) + ":" + line.Substring(86, 2) + ":" + line.Substring(88, 2));
-                cmd.Parameters.Add("@V", DbType.Double).Value = line.Substring(102, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(102, 5));
-                cmd.Parameters.Add("@BV", DbType.Double).Value = line.Substring(109, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(109, 5));
-                cmd.Parameters.Add("@UB", DbType.Double).Value = line.Substring(115, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(115, 5));
-                cmd.Parameters.Add("@RI", DbType.Double).Value = line.Substring(121, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(121, 5));
+                cmd.Parameters.Add("@V", DbType.Double).Value = line.Substring(102, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(102, 5), CultureInfo.InvariantCulture);
+                cmd.Parameters.Add("@BV", DbType.Double).Value = line.Substring(109, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(109, 5), CultureInfo.InvariantCulture);
+                cmd.Parameters.Add("@UB", DbType.Double).Value = line.Substring(115, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(115, 5), CultureInfo.InvariantCulture);
+                cmd.Parameters.Add("@RI", DbType.Double).Value = line.Substring(121, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(121, 5), CultureInfo.InvariantCulture);
                 cmd.Parameters.Add("@SpType", DbType.String).Value = line.Substring(127, 20).Trim();
-                cmd.Parameters.Add("@pmRA", DbType.Double).Value = line.Substring(148, 6).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(148, 6));
-                cmd.Parameters.Add("@pmDEC", DbType.Double).Value = line.Substring(154, 6).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(154, 6));
+                cmd.Parameters.Add("@pmRA", DbType.Double).Value = line.Substring(148, 6).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(148, 6), CultureInfo.InvariantCulture);
+                cmd.Parameters.Add("@pmDEC", DbType.Double).Value = line.Substring(154, 6).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(154, 6), CultureInfo.InvariantCulture);
                 cmd.ExecuteNonQuery();
+                return true;
             }
             catch (Exception ex)
             {
                 // Any failure, such as a short line throwing in Substring or a parse error, pops
-                // up a message box for that line only and loading continues.
+                // up a message box for that line only and loading continues without counting it.
                 sqlError(ex.Message);
+                return false;
             }
         }
 
@@ -104,10 +109,10 @@ namespace astroGodzilla
         {
             try
             {
-                conn.Open();
-                // Must be registered on this connection before findFocusStar runs, because its
-                // query calls sqrt.
+                // Must be registered before the connection opens, which binds it, because the
+                // findFocusStar query calls sqrt.
                 SQLiteFunction.RegisterFunction(typeof(Sqrt));
+                conn.Open();
                 SQLiteCommand cmd = new SQLiteCommand("CREATE TABLE IF NOT EXISTS `bsc` (`HR`	INTEGER PRIMARY KEY,`Name`	TEXT,`HD`	INTEGER,`SAO`	INTEGER,`ADS`	TEXT,`VarID`	INTEGER,`RA`	NUMERIC,`DEC`	NUMERIC,`V`	NUMERIC,`BV`	NUMERIC,`UB`	NUMERIC,`RI`	NUMERIC,`SpType`	TEXT,`pmRA`	NUMERIC,`pmDEC`	NUMERIC);", conn);
                 cmd.ExecuteNonQuery();
             }
@@ -143,16 +148,17 @@ namespace astroGodzilla
                 double magnitude = (filter == "H" || filter == "O" || filter == "S") ? 5 : 6;
                 double epsilon = 1d;
                 form.log(1, "BSC: Целевая магнитуда фокус звезды: " + magnitude + "m");
-                // The distance treats RA and Dec as flat coordinates in degrees, so it ignores RA
-                // wraparound at 0/360 and the shrinking of RA degrees toward the poles. Sqrt here
-                // is the custom function registered in connectSqlite, so this query fails if that
-                // registration is skipped.
-                SQLiteCommand cmd = new SQLiteCommand("SELECT *, sqrt(abs(@ra - ra) * abs(@ra - ra) + abs(@dec - dec) * abs(@dec - dec) ) range from bsc WHERE v between @vmin and @vmax ORDER BY range LIMIT 1", conn);
+                // The distance treats RA and Dec as flat coordinates in degrees, the RA difference
+                // taken the short way round 0/360 and shrunk by the cosine of the target's Dec.
+                // Sqrt here is the custom function registered in connectSqlite, so this query
+                // fails if that registration is skipped.
+                using SQLiteCommand cmd = new SQLiteCommand("SELECT *, sqrt(min(abs(@ra - ra), 360 - abs(@ra - ra)) * @cosDec * min(abs(@ra - ra), 360 - abs(@ra - ra)) * @cosDec + abs(@dec - dec) * abs(@dec - dec) ) range from bsc WHERE v between @vmin and @vmax ORDER BY range LIMIT 1", conn);
                 cmd.Parameters.AddWithValue("@ra", target.getRa());
                 cmd.Parameters.AddWithValue("@dec", target.getDec());
+                cmd.Parameters.AddWithValue("@cosDec", Math.Cos(target.getDec() * Math.PI / 180));
                 cmd.Parameters.AddWithValue("@vmin", magnitude - epsilon / 2);
                 cmd.Parameters.AddWithValue("@vmax", magnitude + epsilon / 2);
-                SQLiteDataReader rdr = cmd.ExecuteReader();
+                using SQLiteDataReader rdr = cmd.ExecuteReader();
                 // If no star falls in the magnitude window, or the query throws, the original
                 // target is returned unchanged, so callers cannot tell whether a focus star was
                 // found.

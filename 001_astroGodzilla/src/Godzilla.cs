@@ -312,7 +312,7 @@ namespace astroGodzilla
                     // mount's RA turned from hours into degrees first. The log shows it in
                     // arcminutes (×60) and as a percentage of the field height.
                     double diffRA = Math.Abs(telescope.RightAscension / 24 * 360 - focusStar.jNow().getRa());
-                    double diffDec = Math.Abs((focusStar.jNow().getDec()+90)*2 - (telescope.Declination+90)*2);
+                    double diffDec = Math.Abs(focusStar.jNow().getDec() - telescope.Declination);
                     double diff2 = Math.Sqrt(diffRA * diffRA + diffDec * diffDec);
                     logScreen("Run - Ошибка наведения " + (diff2 * 60).ToString("0.0") + " угл. мин. (" + (diff2 / fieldHeight * 100).ToString("0.0") + "% высоты поля)");
                     // Within 5% of the field height the star is taken as close enough to focus on
@@ -560,8 +560,8 @@ namespace astroGodzilla
                     String path = getFolder();
                     String file = getFilename();
 
-                    maxim.Document.SetFITSKey("GUIDERMX", Math.Sqrt(phd.rmsX/phd.rmsN).ToString("0.0") );
-                    maxim.Document.SetFITSKey("GUIDERMY", Math.Sqrt(phd.rmsY / phd.rmsN).ToString("0.0"));
+                    maxim.Document.SetFITSKey("GUIDERMX", Math.Sqrt(phd.rmsX / Math.Max(phd.rmsN, 1)).ToString("0.0") );
+                    maxim.Document.SetFITSKey("GUIDERMY", Math.Sqrt(phd.rmsY / Math.Max(phd.rmsN, 1)).ToString("0.0"));
 
                     maxim.SaveImage(path + file);
                     logScreen("Run - Сохранил файл: " + path + file);
@@ -751,7 +751,7 @@ namespace astroGodzilla
                 + " --scale-units arcsecperpix --scale-low " + (pixelSize * 0.95).ToString() + " --scale-high " + (pixelSize*1.05).ToString()
                 + " --ra " + (telescope.RightAscension * 360 / 24).ToString() + " --dec " + telescope.Declination.ToString() + " --radius " + Math.Ceiling(fieldSize*2).ToString();
             Globals.log(1, "astrometry: " + argv);
-            Process proc = new Process();
+            using Process proc = new Process();
             proc.StartInfo.FileName = Globals.pathCygwin + @"bin\bash.exe";
             // The frame saved as pathCygwin\tmp\godzilla.fit is read here through the Cygwin login
             // shell as /tmp/godzilla.fit; both solve stages overwrite this same file.

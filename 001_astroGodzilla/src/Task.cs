@@ -62,8 +62,8 @@ namespace astroGodzilla {
       if (res.Success) {
         this.completed = res.Groups[1].ToString() == "-";
         this.count = Convert.ToInt32(res.Groups[2].ToString());
-        // Group 3 is only "x" or "_", but IgnoreCase lets "X" match and then read as no dithering.
-        this.dither = res.Groups[3].ToString() == "x";
+        // Group 3 is "x" or "_"; IgnoreCase lets "X" match, and it dithers too.
+        this.dither = res.Groups[3].ToString().ToLower() == "x";
         this.exposure = Convert.ToInt32(res.Groups[4].ToString());
         // Filter is exactly one character of any kind, so "Ha" cannot be written; the bin must be
         // a single digit.

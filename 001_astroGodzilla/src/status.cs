@@ -89,9 +89,8 @@ namespace astroGodzilla
             try{
                 // Azimuth distance from 180 turned into time at 15 degrees per hour, in minutes.
                 // Example: azimuth 165 gives 15*60/15 = 60 minutes, "01:00".
-                double diff = Math.Abs((180 * 60) - Globals.god.telescope.Azimuth * 60) / 15;
-                // Convert.ToInt32 rounds the minutes, so 59.6 shows as 60 instead of carrying over
-                // into the hour.
+                // The minutes are rounded first, so 59.6 carries over into the hour as 01:00.
+                double diff = Math.Round(Math.Abs((180 * 60) - Globals.god.telescope.Azimuth * 60) / 15);
                 return String.Format("{0:D2}:{1:D2} ", Convert.ToInt32(Math.Floor(diff / 60)), Convert.ToInt32(diff % 60))
                     + (
                         (Globals.god.telescope.Azimuth < 180)
@@ -175,8 +174,8 @@ namespace astroGodzilla
             try
             {
                 // RMS is the root of the summed squares over the sample count; with no samples the
-                // division gives NaN or infinity, not an exception.
-                return "[" + Math.Sqrt(Globals.god.phd.rmsX / Globals.god.phd.rmsN).ToString("0.0") + "," + Math.Sqrt(Globals.god.phd.rmsY / Globals.god.phd.rmsN).ToString("0.0") + "]";
+                // sums are 0 and so is the RMS.
+                return "[" + Math.Sqrt(Globals.god.phd.rmsX / Math.Max(Globals.god.phd.rmsN, 1)).ToString("0.0") + "," + Math.Sqrt(Globals.god.phd.rmsY / Math.Max(Globals.god.phd.rmsN, 1)).ToString("0.0") + "]";
             }catch{
                 return "N/A";
             }
@@ -194,14 +193,13 @@ namespace astroGodzilla
             try
             {
                 double max = 5;
-                // Only the upper limit is clamped; negative offsets below -5 are kept, so the
-                // point can leave the box.
+                // Offsets are clamped to -5..5, so the point stays inside the box.
                 Double dx = (Globals.god.phd.dx > max)
                     ? max
-                    : Globals.god.phd.dx;
+                    : Math.Max(-max, Globals.god.phd.dx);
                 Double dy = (Globals.god.phd.dy > max)
                     ? max
-                    : Globals.god.phd.dy;
+                    : Math.Max(-max, Globals.god.phd.dy);
 
                 // Colour thresholds use the clamped total offset: above 2 pink, above 1 yellow,
                 // otherwise green.

@@ -1,4 +1,6 @@
 using System;
+using System.Data.SQLite;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -10,7 +12,8 @@ using Xunit;
 namespace astroGodzilla.Tests
 {
     /// <summary>
-    /// The rules the night rests on: the task string, the target list and the PHD2 client.
+    /// The rules the night rests on: the task string, the target list, the bright-star catalogue
+    /// and the PHD2 client.
     /// </summary>
     public class NightRulesTests
     {
@@ -53,6 +56,23 @@ namespace astroGodzilla.Tests
             Assert.Equal("4_60L2", new Cartes(file).getFirstTarget().getFirstTask().ToString());
             cartes.getFirstTarget().getFirstTask().setCompleted(true);
             Assert.Null(cartes.getFirstTarget());
+        }
+
+        [Fact]
+        public void CatalogueLoadsAndGivesAFocusStarUnderACommaDecimalCulture()
+        {
+            TestEnv.Init();
+            Target star = null;
+            Thread load = new Thread(() =>
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
+                star = new Repo.BrightStarRepository().findFocusStar(new Target(314.75, 44.3333), "L");
+            }) { IsBackground = true };
+            load.Start();
+            // A line that fails to load shows a message box, which holds the load.
+            Assert.True(load.Join(TimeSpan.FromSeconds(60)));
+            Assert.Equal(150L, new SQLiteCommand("SELECT count(*) FROM bsc", Globals.db.conn).ExecuteScalar());
+            Assert.InRange(Math.Abs(star.getDec() - 44.3333), 0.01, 10);
         }
 
         [Fact]

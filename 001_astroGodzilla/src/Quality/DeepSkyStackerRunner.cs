@@ -30,16 +30,16 @@ namespace astroGodzilla.Quality
                 // machine's regional settings.
                 System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
                 Globals.log(0, "DSS - Старт: " + fitFilename);
-                string ListName = System.Environment.GetEnvironmentVariable("TEMP") + @"\godzilla.dss.txt";
-                // Every run writes the same list file in TEMP, so runs that overlap overwrite each
-                // other's list.
+                // Each run writes its own list file in TEMP, named after its thread, so runs that
+                // overlap keep their lists apart.
+                string ListName = System.Environment.GetEnvironmentVariable("TEMP") + @"\godzilla.dss." + System.Threading.Thread.CurrentThread.ManagedThreadId + ".txt";
                 StreamWriter sw = new StreamWriter(ListName);
                 sw.WriteLine("DSS file list");
                 sw.WriteLine("CHECKED\tTYPE\tFILE");
                 sw.WriteLine("1\tlight\t" + fitFilename);
                 sw.Close();
 
-                Process p = new System.Diagnostics.Process();
+                using Process p = new System.Diagnostics.Process();
                 p.StartInfo.FileName = "DeepSkyStackerCl.exe";
                 p.StartInfo.Arguments = "/r \"" + ListName + "\"";
                 p.StartInfo.RedirectStandardOutput = true;

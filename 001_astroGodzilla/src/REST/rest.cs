@@ -187,11 +187,11 @@ namespace astroGodzilla.REST
             char[] spl2 = new char[] { '=' };
 
             string[] items = new string[2];
-            // The whole query is unescaped before splitting, so an encoded '&' or '=' inside a
-            // value breaks that pair apart.
-            foreach(string item in Uri.UnescapeDataString(parameters[1]).Split(spl1))
+            // The query is split before each name and value is unescaped, so an encoded '&' or '='
+            // stays inside its value.
+            foreach(string item in parameters[1].Split(spl1))
             {
-                items = item.Split(spl2);
+                items = item.Split(spl2).Select(Uri.UnescapeDataString).ToArray();
                 if(items.Length != 2)
                 {
                     continue;

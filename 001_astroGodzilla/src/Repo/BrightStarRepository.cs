@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using ASCOM.Utilities;
 using System.Data.SQLite;
 using System.IO;
@@ -14,8 +15,8 @@ namespace astroGodzilla.Repo
     {
         public BrightStarRepository()
         {
-            // The table must exist before fillBsc counts its rows. Sqrt is also registered here,
-            // before findFocusStar can run its query.
+            // The table must exist before fillBsc counts its rows. Sqrt is also bound here to the
+            // open connection, before findFocusStar can run its query.
             connectSqlite();
             fillBsc();
         }
@@ -23,12 +24,12 @@ namespace astroGodzilla.Repo
         private void fillBsc()
         {
             try {
-                SQLiteCommand command = new SQLiteCommand("SELECT count(HR) c from bsc", Globals.db.conn);
-                SQLiteDataReader reader = command.ExecuteReader();
+                using SQLiteCommand command = new SQLiteCommand("SELECT count(HR) c from bsc", Globals.db.conn);
+                using SQLiteDataReader reader = command.ExecuteReader();
                 if (reader.Read())
                 {
-                    // Any existing row skips the import, so a partly filled table is never topped
-                    // up.
+                    // Any existing row skips the import; the import is one transaction, so an
+                    // interrupted one leaves the table empty and it is loaded again.
                     if (Convert.ToInt32(reader["c"]) > 0)
                     {
                         return;
@@ -43,6 +44,7 @@ namespace astroGodzilla.Repo
             Globals.log(Globals.LOG_INFO, "BSC - База пустая, заполняю");
 
             int i = 0;
+            using SQLiteTransaction transaction = Globals.db.conn.BeginTransaction();
 
             // Reads bsc5.dat from Globals.path. A missing file throws out of the constructor,
             // because only the count query is guarded.
@@ -54,10 +56,9 @@ namespace astroGodzilla.Repo
 
                     while ((line = reader.ReadLine()) != null)
                     {
-                        fillBscLine(line);
-                        // The check happens before the increment, so the first line is logged,
-                        // then every thousandth line after it.
-                        if (i++ % 1000 == 0)
+                        // Only stored lines are counted. The check happens before the increment, so
+                        // the first star is logged, then every thousandth star after it.
+                        if (fillBscLine(line) && i++ % 1000 == 0)
                         {
                             Globals.log(Globals.LOG_DEBUG, "BSC заполнено записей: " + i);
                         }
@@ -65,15 +66,17 @@ namespace astroGodzilla.Repo
                 }
 
             }
+            transaction.Commit();
             Globals.log(Globals.LOG_INFO, "BSC - заполнил базу, добавил звёзд: " + i);
         }
 
         /// <summary>
         /// Parses one fixed-width catalogue line and inserts it. Blank numeric fields are stored as
-        /// 0. Any error, including a line too short for Substring, is shown to the user and only
-        /// that line is skipped.
+        /// 0. Numbers are read with dots, as the catalogue writes them, whatever the culture. Any
+        /// error, including a line too short for Substring, is shown to the user and only that line
+        /// is skipped; the result tells whether the line was stored.
         /// </summary>
-        private void fillBscLine(string line)
+        private bool fillBscLine(string line)
         {
             Util Util = new Util();
 
@@ -91,18 +94,20 @@ namespace astroGodzilla.Repo
                 // seconds columns.
                 command.Parameters.Add("@RA", System.Data.DbType.Double).Value = Util.HMSToDegrees(line.Substring(75, 2) + ":" + line.Substring(77, 2) + ":" + line.Substring(79, 4));
                 command.Parameters.Add("@DEC", System.Data.DbType.Double).Value = Util.DMSToDegrees(line.Substring(83, 3) + ":" + line.Substring(86, 2) + ":" + line.Substring(88, 2));
-                command.Parameters.Add("@V", System.Data.DbType.Double).Value = line.Substring(102, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(102, 5));
-                command.Parameters.Add("@BV", System.Data.DbType.Double).Value = line.Substring(109, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(109, 5));
-                command.Parameters.Add("@UB", System.Data.DbType.Double).Value = line.Substring(115, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(115, 5));
-                command.Parameters.Add("@RI", System.Data.DbType.Double).Value = line.Substring(121, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(121, 5));
+                command.Parameters.Add("@V", System.Data.DbType.Double).Value = line.Substring(102, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(102, 5), CultureInfo.InvariantCulture);
+                command.Parameters.Add("@BV", System.Data.DbType.Double).Value = line.Substring(109, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(109, 5), CultureInfo.InvariantCulture);
+                command.Parameters.Add("@UB", System.Data.DbType.Double).Value = line.Substring(115, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(115, 5), CultureInfo.InvariantCulture);
+                command.Parameters.Add("@RI", System.Data.DbType.Double).Value = line.Substring(121, 5).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(121, 5), CultureInfo.InvariantCulture);
                 command.Parameters.Add("@SpType", System.Data.DbType.String).Value = line.Substring(127, 20).Trim();
-                command.Parameters.Add("@pmRA", System.Data.DbType.Double).Value = line.Substring(148, 6).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(148, 6));
-                command.Parameters.Add("@pmDEC", System.Data.DbType.Double).Value = line.Substring(154, 6).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(154, 6));
+                command.Parameters.Add("@pmRA", System.Data.DbType.Double).Value = line.Substring(148, 6).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(148, 6), CultureInfo.InvariantCulture);
+                command.Parameters.Add("@pmDEC", System.Data.DbType.Double).Value = line.Substring(154, 6).Trim() == "" ? 0 : Convert.ToDouble(line.Substring(154, 6), CultureInfo.InvariantCulture);
                 command.ExecuteNonQuery();
+                return true;
             }
             catch (Exception e)
             {
                 sqlError(e.Message);
+                return false;
             }
         }
 
@@ -110,8 +115,9 @@ namespace astroGodzilla.Repo
         {
             try
             {
-                // Makes sqrt() callable from SQL for the distance ranking in findFocusStar.
-                SQLiteFunction.RegisterFunction(typeof(Sqrt));
+                // Makes sqrt() callable from SQL for the distance ranking in findFocusStar. The
+                // connection is already open, so the function is bound to it directly.
+                Globals.db.conn.BindFunction(new SQLiteFunctionAttribute("Sqrt", 1, FunctionType.Scalar), new Sqrt());
                 SQLiteCommand command = new SQLiteCommand("CREATE TABLE IF NOT EXISTS `bsc` (`HR`	INTEGER PRIMARY KEY,`Name`	TEXT,`HD`	INTEGER,`SAO`	INTEGER,`ADS`	TEXT,`VarID`	INTEGER,`RA`	NUMERIC,`DEC`	NUMERIC,`V`	NUMERIC,`BV`	NUMERIC,`UB`	NUMERIC,`RI`	NUMERIC,`SpType`	TEXT,`pmRA`	NUMERIC,`pmDEC`	NUMERIC);", Globals.db.conn);
                 command.ExecuteNonQuery();
             }
@@ -149,20 +155,21 @@ namespace astroGodzilla.Repo
 
                 Globals.log(Globals.LOG_DEBUG, "BSC: Целевая магнитуда фокус звезды: " + magnitude + "m");
 
-                // Distance is a flat Euclidean measure in degrees of RA and Dec, with no
-                // wrap-around at 0/360.
-                SQLiteCommand command = new SQLiteCommand("SELECT *, " +
-                    "sqrt(abs(@ra - ra) * abs(@ra - ra) + abs(@dec - dec) * abs(@dec - dec) ) range " +
+                // Distance is a flat Euclidean measure in degrees of RA and Dec, the RA difference
+                // taken the short way round 0/360 and shrunk by the cosine of the target's Dec.
+                using SQLiteCommand command = new SQLiteCommand("SELECT *, " +
+                    "sqrt(min(abs(@ra - ra), 360 - abs(@ra - ra)) * @cosDec * min(abs(@ra - ra), 360 - abs(@ra - ra)) * @cosDec + abs(@dec - dec) * abs(@dec - dec) ) range " +
                     "from bsc WHERE v between @minMagnitude and @maxMagnitude ORDER BY range LIMIT 1",
                     Globals.db.conn
                 );
                 command.Parameters.Add(new SQLiteParameter("@ra", target.getRa()));
                 command.Parameters.Add(new SQLiteParameter("@dec", target.getDec()));
+                command.Parameters.Add(new SQLiteParameter("@cosDec", Math.Cos(target.getDec() * Math.PI / 180)));
                 // hesteresis is a double, so the halving is not integer division. With the
                 // defaults 6 and 1, the window is 5.5 to 6.5.
                 command.Parameters.Add(new SQLiteParameter("@minMagnitude", magnitude - hesteresis / 2));
                 command.Parameters.Add(new SQLiteParameter("@maxMagnitude", magnitude + hesteresis / 2));
-                SQLiteDataReader reader = command.ExecuteReader();
+                using SQLiteDataReader reader = command.ExecuteReader();
                 
                 if (reader.Read()) {
 

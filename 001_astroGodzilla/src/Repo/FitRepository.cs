@@ -145,7 +145,7 @@ namespace astroGodzilla.Repo
             {
                 SQLiteCommand command = new SQLiteCommand("SELECT rowid, * FROM fit", Globals.db.conn);
 
-                SQLiteDataReader result = command.ExecuteReader();
+                using SQLiteDataReader result = command.ExecuteReader();
 
                 while (result.Read())
                 {
@@ -171,7 +171,7 @@ namespace astroGodzilla.Repo
             {
                 SQLiteCommand command = new SQLiteCommand("SELECT rowid, * FROM fit WHERE rowid = @id", Globals.db.conn);
                 command.Parameters.Add(new SQLiteParameter("@id", id));
-                SQLiteDataReader result = command.ExecuteReader();
+                using SQLiteDataReader result = command.ExecuteReader();
 
                 if (!result.Read())
                 {
@@ -229,7 +229,7 @@ namespace astroGodzilla.Repo
                 command.Parameters.Add(new SQLiteParameter("@object", task.obj));
                 command.Parameters.Add(new SQLiteParameter("@type", Entity.fit.TYPE_LIGHT));
 
-                SQLiteDataReader result = command.ExecuteReader();
+                using SQLiteDataReader result = command.ExecuteReader();
 
                 int totalExposure = 0;
                 while (result.Read())
@@ -307,6 +307,7 @@ namespace astroGodzilla.Repo
                     command.CommandText = "select count(object) c from (select distinct object from fit where date > @date)";
                     command.Parameters.Add(new SQLiteParameter("@date", date));
 
+                    sqlResult.Close();
                     sqlResult = command.ExecuteReader();
 
                     if (sqlResult.Read() && sqlResult.HasRows && sqlResult["c"] != DBNull.Value && Convert.ToInt32(sqlResult["c"]) != 0)
@@ -322,6 +323,7 @@ namespace astroGodzilla.Repo
                     command.CommandText = "select sum(exposure) sec from fit where date > @date";
                     command.Parameters.Add(new SQLiteParameter("@date", date));
 
+                    sqlResult.Close();
                     sqlResult = command.ExecuteReader();
 
                     if (sqlResult.Read() && sqlResult.HasRows && sqlResult["sec"] != DBNull.Value)
@@ -331,6 +333,7 @@ namespace astroGodzilla.Repo
                     }
                 }
 
+                sqlResult.Close();
                 return result;
 
             }

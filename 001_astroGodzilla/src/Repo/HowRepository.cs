@@ -51,7 +51,9 @@ namespace astroGodzilla.Repo
             }
             catch (SQLiteException e)
             {
+                // Logged and passed on, so the caller does not report the recipe as removed.
                 Globals.log(Globals.LOG_DEBUG, "SQLite error: " + e.Message);
+                throw;
             }
         }
 
@@ -80,8 +82,8 @@ namespace astroGodzilla.Repo
         {
             List<astroGodzilla.Entity.how> list = new List<astroGodzilla.Entity.how>();
 
-            SQLiteCommand command = new SQLiteCommand("SELECT rowid, * FROM how;", Globals.db.conn);
-            SQLiteDataReader result = command.ExecuteReader();
+            using SQLiteCommand command = new SQLiteCommand("SELECT rowid, * FROM how;", Globals.db.conn);
+            using SQLiteDataReader result = command.ExecuteReader();
 
             while (result.Read())
             {
@@ -98,9 +100,9 @@ namespace astroGodzilla.Repo
         {
             astroGodzilla.Entity.how how = new astroGodzilla.Entity.how();
 
-            SQLiteCommand command = new SQLiteCommand("SELECT rowid, * FROM how WHERE rowid = @id;", Globals.db.conn);
+            using SQLiteCommand command = new SQLiteCommand("SELECT rowid, * FROM how WHERE rowid = @id;", Globals.db.conn);
             command.Parameters.Add(new SQLiteParameter("@id", id));
-            SQLiteDataReader result = command.ExecuteReader();
+            using SQLiteDataReader result = command.ExecuteReader();
 
             if (!result.Read())
             {
@@ -113,7 +115,7 @@ namespace astroGodzilla.Repo
         private astroGodzilla.Entity.how _load(SQLiteDataReader reader) {
 
             astroGodzilla.Entity.how how = new Entity.how();
-            how.id = Convert.ToInt16( reader["rowid"] );
+            how.id = Convert.ToInt64( reader["rowid"] );
             how.name = reader["name"].ToString();
             how.twilight = Convert.ToBoolean( reader["twilight"] );
             // The filters column is parsed by the same how entity that produced it in create and

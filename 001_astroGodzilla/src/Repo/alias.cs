@@ -17,7 +17,7 @@ namespace astroGodzilla.Repo
         {
             List<Entity.alias> list = new List<Entity.alias>();
             SQLiteCommand command = new SQLiteCommand("SELECT alias, name FROM alias ORDER BY alias", Globals.db.conn);
-            SQLiteDataReader result = command.ExecuteReader();
+            using SQLiteDataReader result = command.ExecuteReader();
             while (result.Read())
             {
                 list.Add(new Entity.alias { aliasName = result["alias"].ToString(), name = result["name"].ToString() });

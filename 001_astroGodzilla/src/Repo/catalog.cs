@@ -54,11 +54,11 @@ namespace astroGodzilla.Repo
 
             }
 
-            SQLiteCommand command = Globals.db.conn.CreateCommand();
+            using SQLiteCommand command = Globals.db.conn.CreateCommand();
             command.CommandText = "SELECT * from SAC WHERE OBJECT = @object or OTHER = @object limit 1";
             command.Parameters.Add(new SQLiteParameter("@object", obj));
 
-            SQLiteDataReader result2 = command.ExecuteReader();
+            using SQLiteDataReader result2 = command.ExecuteReader();
 
             Dictionary<string, string> coordinates = new Dictionary<string, string>();
 

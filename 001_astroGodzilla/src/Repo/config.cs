@@ -22,7 +22,7 @@ namespace astroGodzilla.Repo
             SQLiteCommand command = Globals.db.conn.CreateCommand();
             command.CommandText = "SELECT * from config";
 
-            SQLiteDataReader reader = command.ExecuteReader();
+            using SQLiteDataReader reader = command.ExecuteReader();
 
             Dictionary<string, object> list = new Dictionary<string, object>();
             while (reader.Read())
@@ -60,7 +60,7 @@ namespace astroGodzilla.Repo
 
             SQLiteCommand command = new SQLiteCommand("SELECT rowid, * FROM config", Globals.db.conn);
 
-            SQLiteDataReader result = command.ExecuteReader();
+            using SQLiteDataReader result = command.ExecuteReader();
 
             while (result.Read())
             {
@@ -81,7 +81,7 @@ namespace astroGodzilla.Repo
             command.CommandText = "SELECT * FROM config WHERE name = @name";
             command.Parameters.Add(new SQLiteParameter("@name", id));
             
-            SQLiteDataReader result = command.ExecuteReader();
+            using SQLiteDataReader result = command.ExecuteReader();
 
             if (!result.Read())
             {

@@ -113,7 +113,9 @@ namespace astroGodzilla.Repo
             }
             catch (SQLiteException e)
             {
+                // Logged and passed on, so the caller does not report the task as removed.
                 Globals.log(1, "SQLite error: " + e.Message);
+                throw;
             }
         }
 
@@ -167,9 +169,9 @@ namespace astroGodzilla.Repo
         {
             List<astroGodzilla.Entity.task> tasks = new List<astroGodzilla.Entity.task>();
             // "rowid, *" puts the rowid next to every column, which _load reads by name.
-            SQLiteCommand cmd = new SQLiteCommand("SELECT rowid, * FROM task ORDER BY priority DESC;",
+            using SQLiteCommand cmd = new SQLiteCommand("SELECT rowid, * FROM task ORDER BY priority DESC;",
                 Globals.db.conn);
-            SQLiteDataReader records = cmd.ExecuteReader();
+            using SQLiteDataReader records = cmd.ExecuteReader();
             while(records.Read())
             {
                 tasks.Add(_load(records, mode: "list"));
@@ -186,10 +188,10 @@ namespace astroGodzilla.Repo
             long id)
         {
             astroGodzilla.Entity.task task = new Entity.task();
-            SQLiteCommand cmd = new SQLiteCommand("SELECT rowid, * FROM task WHERE rowid = @id;",
+            using SQLiteCommand cmd = new SQLiteCommand("SELECT rowid, * FROM task WHERE rowid = @id;",
                 Globals.db.conn);
             cmd.Parameters.Add(new SQLiteParameter("@id", id));
-            SQLiteDataReader record = cmd.ExecuteReader();
+            using SQLiteDataReader record = cmd.ExecuteReader();
             if(!record.Read())
             {
                 return null;
@@ -210,9 +212,9 @@ namespace astroGodzilla.Repo
             astroGodzilla.Repo.HowRepository howRepo = new Repo.HowRepository();
 
             astroGodzilla.Entity.task task = new Entity.task();
-            // Convert.ToInt16 throws OverflowException for values outside -32768..32767, so ids
-            // and numeric columns must stay in that range.
-            task.id = Convert.ToInt16(record["rowid"]);
+            // Convert.ToInt16 throws OverflowException for values outside -32768..32767, so the
+            // numeric columns must stay in that range; the id is read whole.
+            task.id = Convert.ToInt64(record["rowid"]);
             task.priority = Convert.ToInt16(record["priority"]);
             task.obj = record["object"].ToString();
             task.ra = record["ra"].ToString();
