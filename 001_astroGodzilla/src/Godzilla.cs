@@ -721,7 +721,7 @@ namespace astroGodzilla
             if (!astrometryListenerWorker(pixelSize, fieldWidth)) //попытка угадать
                 if (!astrometryListenerWorker(pixelSize, 90))   //угадать не удалось - делает затратный поиск
                 {
-                    Globals.log(0, "astrometry.net - Error - ошибка ресолва");
+                    Globals.log(Globals.LOG_INFO, "astrometry.net - Error - ошибка ресолва");
                     alarm = "Ошибка ресолва astrometry.net";
                     stage = STAGE_ALARM;
                 }
@@ -750,7 +750,7 @@ namespace astroGodzilla
                 "--cpulimit 30 --overwrite --depth 20,30,40 --sigma " + Globals.tune.getInt32("astrometry", "sigma", 50) + " --no-plots -N none -r --objs 100 --resort --no-verify"
                 + " --scale-units arcsecperpix --scale-low " + (pixelSize * 0.95).ToString() + " --scale-high " + (pixelSize*1.05).ToString()
                 + " --ra " + (telescope.RightAscension * 360 / 24).ToString() + " --dec " + telescope.Declination.ToString() + " --radius " + Math.Ceiling(fieldSize*2).ToString();
-            Globals.log(1, "astrometry: " + argv);
+            Globals.log(Globals.LOG_DEBUG, "astrometry: " + argv);
             using Process proc = new Process();
             proc.StartInfo.FileName = Globals.pathCygwin + @"bin\bash.exe";
             // The frame saved as pathCygwin\tmp\godzilla.fit is read here through the Cygwin login
@@ -884,12 +884,12 @@ namespace astroGodzilla
 
         private void logScreen(string line)
         {
-            Globals.log(0, line);
+            Globals.log(Globals.LOG_INFO, line);
         }
 
         private void logDebug(String line)
         {
-            Globals.log(1, line);
+            Globals.log(Globals.LOG_DEBUG, line);
         }
     }
 }

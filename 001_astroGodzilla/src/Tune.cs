@@ -15,7 +15,7 @@ namespace astroGodzilla {
         // On a read failure ini stays null and is only logged; every getter then falls through to
         // its default.
         ini = parser.ReadFile(Globals.path+"tune.ini");
-      } catch (Exception e) { Globals.log(0, "Ошибка чтения tune.ini: " + e.Message); }
+      } catch (Exception e) { Globals.log(Globals.LOG_INFO, "Ошибка чтения tune.ini: " + e.Message); }
     }
     public string get(string section, string key) {
       try {

@@ -29,7 +29,7 @@ namespace astroGodzilla.Quality
                 // Fixes the thread's number and text formatting so it does not follow the
                 // machine's regional settings.
                 System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
-                Globals.log(0, "DSS - Старт: " + fitFilename);
+                Globals.log(Globals.LOG_INFO, "DSS - Старт: " + fitFilename);
                 // Each run writes its own list file in TEMP, named after its thread, so runs that
                 // overlap keep their lists apart.
                 string ListName = System.Environment.GetEnvironmentVariable("TEMP") + @"\godzilla.dss." + System.Threading.Thread.CurrentThread.ManagedThreadId + ".txt";
@@ -58,10 +58,10 @@ namespace astroGodzilla.Quality
                 while (!p.StandardOutput.EndOfStream)
                 {
                     line = p.StandardOutput.ReadLine();
-                    Globals.log(1, "DSS: " + line);
+                    Globals.log(Globals.LOG_DEBUG, "DSS: " + line);
                 }
 
-                Globals.log(0, "DSS - Завершение: " + fitFilename);
+                Globals.log(Globals.LOG_INFO, "DSS - Завершение: " + fitFilename);
 
                 // Drops the last three characters of the name, so "m31.fit" gives "m31.Info.txt".
                 string fileInfo = fitFilename.Substring(0, fitFilename.Length - 3) + "Info.txt";
@@ -72,7 +72,7 @@ namespace astroGodzilla.Quality
 
                     while (file.Peek() >= 0)
                     {
-                        Globals.log(1, "DSS - Info: " + file.ReadLine());
+                        Globals.log(Globals.LOG_DEBUG, "DSS - Info: " + file.ReadLine());
                     }
 
                     file.Close();
@@ -81,7 +81,7 @@ namespace astroGodzilla.Quality
             catch (Exception exc)
             {
                 // Any failure is only logged and the thread ends quietly.
-                Globals.log(1, "DSS - Error: " + exc.Message);
+                Globals.log(Globals.LOG_DEBUG, "DSS - Error: " + exc.Message);
             }
         }
     }

@@ -63,7 +63,7 @@ namespace astroGodzilla.Repo
             }
             catch (SQLiteException e)
             {
-                Globals.log(1, "SQLite error: " + e.Message);
+                Globals.log(Globals.LOG_DEBUG, "SQLite error: " + e.Message);
                 return 0;
             }
         }
@@ -90,7 +90,7 @@ namespace astroGodzilla.Repo
             }
             catch (SQLiteException e)
             {
-                Globals.log(1, "SQLite error: " + e.Message);
+                Globals.log(Globals.LOG_DEBUG, "SQLite error: " + e.Message);
             }
         }
 
@@ -114,7 +114,7 @@ namespace astroGodzilla.Repo
             catch (SQLiteException e)
             {
                 // Logged and passed on, so the caller does not report the task as removed.
-                Globals.log(1, "SQLite error: " + e.Message);
+                Globals.log(Globals.LOG_DEBUG, "SQLite error: " + e.Message);
                 throw;
             }
         }
@@ -155,7 +155,7 @@ namespace astroGodzilla.Repo
             }
             catch (SQLiteException e)
             {
-                Globals.log(1, "SQLite error: " + e.Message);
+                Globals.log(Globals.LOG_DEBUG, "SQLite error: " + e.Message);
                 return 0;
             }
         }
