@@ -179,8 +179,8 @@ namespace astroGodzilla
             // the remaining ones to the debug log. At 0 nothing is logged.
             if (slewWaitLeft > 0 && !telescope.Slewing)
             {
-                if (slewWaitLeft == Globals.tune.getInt32("slew", "settle", 10))
-                 logScreen("Run - Ожидание после перехода, сек: " + Globals.tune.getInt32("slew", "settle", 10));
+                if (slewWaitLeft == Globals.tune.getInt32("slew", "settle", SLEW_WAIT_SECOND))
+                 logScreen("Run - Ожидание после перехода, сек: " + Globals.tune.getInt32("slew", "settle", SLEW_WAIT_SECOND));
                 else
                     logDebug("Run - Ожидание после перехода, сек: " + slewWaitLeft);
             }
@@ -222,7 +222,7 @@ namespace astroGodzilla
                         telescope.SlewToCoordinatesAsync(focusStar.jNow().getRa() / 360.0 * 24, focusStar.jNow().getDec());
                         stage = STAGE_FOCUS_SLEW_WAIT;
                         Globals.form.buttonStatus(stage, "Поворот Фокус");
-                        slewWaitLeft = Globals.tune.getInt32("slew", "settle", 10);
+                        slewWaitLeft = Globals.tune.getInt32("slew", "settle", SLEW_WAIT_SECOND);
                         stageStarted = DateTime.Now;
                         logScreen("Run - Телескоп поворачивается к фокус-звезде");
                     }
@@ -253,8 +253,8 @@ namespace astroGodzilla
                         // The solve frame is shot full frame in L at the astrometry binning; the
                         // task filter is set only at STAGE_FOCUS_START.
                         maxim.Filter = (short)filters["L"]; //Luminance
-                        Globals.god.maxim.BinX = (short)Globals.tune.getInt32("astrometry", "bin", 4);
-                        if (Globals.god.maxim.XYBinning) Globals.god.maxim.BinY = (short)Globals.tune.getInt32("astrometry", "bin", 4);
+                        maxim.BinX = (short)Globals.tune.getInt32("astrometry", "bin", 4);
+                        if (maxim.XYBinning) maxim.BinY = (short)Globals.tune.getInt32("astrometry", "bin", 4);
                         maxim.SetFullFrame();
                         logScreen("Run - Делаю кадр в L, bin" + maxim.BinX + " для уточнения привязки после перехода на фокус-звезду");
                         maxim.Expose(Globals.tune.getInt32("astrometry", "exposure", 3), 1, filters["L"]);
@@ -330,7 +330,7 @@ namespace astroGodzilla
                         telescope.SlewToCoordinatesAsync(focusStar.jNow().getRa() / 360.0 * 24, focusStar.jNow().getDec());
                         stage = STAGE_FOCUS_RESLEW_WAIT;
                         Globals.form.buttonStatus(stage, "ДоПоворот Фокус");
-                        slewWaitLeft = Globals.tune.getInt32("slew", "settle", 10);
+                        slewWaitLeft = Globals.tune.getInt32("slew", "settle", SLEW_WAIT_SECOND);
                         stageStarted = DateTime.Now;
                     }
                     break;
@@ -402,7 +402,7 @@ namespace astroGodzilla
                     telescope.SlewToCoordinatesAsync(target.jNow().getRa() / 360.0 * 24, target.jNow().getDec());
                     logScreen("Run - Перехожу на объект съёмкки: " + target.getRa() + "," + target.getDec());
                     stage = STAGE_SLEW_WAIT;
-                    slewWaitLeft = Globals.tune.getInt32("slew", "settle", 10);
+                    slewWaitLeft = Globals.tune.getInt32("slew", "settle", SLEW_WAIT_SECOND);
                     stageStarted = DateTime.Now;
                     break;
                 case STAGE_SLEW_WAIT:
@@ -425,8 +425,8 @@ namespace astroGodzilla
                     // The wheel goes back to L for the solve frame even after focusing in another
                     // filter; the task filter is passed to Expose for each frame.
                     maxim.Filter = (short)filters["L"]; //Luminance
-                    Globals.god.maxim.BinX = (short)Globals.tune.getInt32("astrometry", "bin", 4);
-                    if (Globals.god.maxim.XYBinning) Globals.god.maxim.BinY = (short)Globals.tune.getInt32("astrometry", "bin", 4);
+                    maxim.BinX = (short)Globals.tune.getInt32("astrometry", "bin", 4);
+                    if (maxim.XYBinning) maxim.BinY = (short)Globals.tune.getInt32("astrometry", "bin", 4);
                     maxim.SetFullFrame();
                     logScreen("Run - Делаю кадр в L, bin" + maxim.BinX + " для уточнения привязки после перехода на цель");
                     maxim.Expose(Globals.tune.getInt32("astrometry", "exposure", 3), 1, filters["L"]);
@@ -476,7 +476,7 @@ namespace astroGodzilla
                     telescope.SlewToCoordinatesAsync(target.jNow().getRa() / 360.0 * 24, target.jNow().getDec());
                     stage = STAGE_CAPTURE_RESLEW_WAIT;
                     Globals.form.buttonStatus(stage, "ДоПоворот Цель");
-                    slewWaitLeft = Globals.tune.getInt32("slew", "settle", 10);
+                    slewWaitLeft = Globals.tune.getInt32("slew", "settle", SLEW_WAIT_SECOND);
                     stageStarted = DateTime.Now;
                     break;
                 case STAGE_CAPTURE_RESLEW_WAIT:
@@ -566,7 +566,7 @@ namespace astroGodzilla
                     maxim.SaveImage(path + file);
                     logScreen("Run - Сохранил файл: " + path + file);
                     // The object is not kept; whatever it does happens in its constructor.
-                    Quality.DeepSkyStackerRunner dss = new Quality.DeepSkyStackerRunner(path+file);
+                    new Quality.DeepSkyStackerRunner(path+file);
 
                     framesLeft--;
                     if (framesLeft == 0)
@@ -778,11 +778,11 @@ namespace astroGodzilla
                     // The solved centre goes through Target so the sync uses the same jNow()
                     // conversion and degree-to-hour scaling as the slews. A failed sync counts as
                     // a failed attempt, so the wider search still runs.
-                    Target err = new Target(Convert.ToDouble(m.Groups[1].ToString()), Convert.ToDouble(m.Groups[2].ToString()));
+                    Target center = new Target(Convert.ToDouble(m.Groups[1].ToString()), Convert.ToDouble(m.Groups[2].ToString()));
                     Globals.form.buttonStatus(stage, "Уточнение Ок");
                     try
                     {
-                        telescope.SyncToCoordinates(err.jNow().getRa() / 360.0 * 24, err.jNow().getDec());
+                        telescope.SyncToCoordinates(center.jNow().getRa() / 360.0 * 24, center.jNow().getDec());
                     }
                     catch (Exception e)
                     {
