@@ -210,11 +210,11 @@ namespace astroGodzilla
                     point.Visible = false;
                 } else
                 {
-                    if (rms > 2)
+                    if (rms > guideYellow)
                     {
                         picture.BackColor = Color.LightPink;
                     }
-                    else if (rms > 1)
+                    else if (rms > guideGreen)
                     {
                         picture.BackColor = Color.LightYellow;
                     }
