@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Newtonsoft.Json;
-using IOFile = System.IO.File;
 
 namespace astroGodzilla.REST
 {
@@ -36,22 +35,22 @@ namespace astroGodzilla.REST
             string path,
             int level = 0)
         {
-            List<string> g = new List<string>();
+            List<string> dirs = new List<string>();
             try
             {
                 foreach(string dir in System.IO.Directory.GetDirectories(path))
                     {
-                        g.Add(dir);
+                        dirs.Add(dir);
                         if(level < 2)
                         {
-                            g.AddRange(_list(dir, level + 1));
+                            dirs.AddRange(_list(dir, level + 1));
                         }
                 }
             }catch(UnauthorizedAccessException){
             }catch(System.IO.IOException){
 
             }
-            return g;
+            return dirs;
         }
     }
 }

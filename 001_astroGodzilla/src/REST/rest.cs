@@ -47,7 +47,6 @@ namespace astroGodzilla.REST
                     return load(url[2]);
                 // Four segments are accepted on GET but always answer with an empty body.
                 case 4:
-                    string typeObj = url[3];
                     return new byte[] { };
                 default: return new byte[] {};
             }
@@ -186,12 +185,11 @@ namespace astroGodzilla.REST
             char[] spl1 = new char[] { '&' };
             char[] spl2 = new char[] { '=' };
 
-            string[] items = new string[2];
             // The query is split before each name and value is unescaped, so an encoded '&' or '='
             // stays inside its value.
             foreach(string item in parameters[1].Split(spl1))
             {
-                items = item.Split(spl2).Select(Uri.UnescapeDataString).ToArray();
+                string[] items = item.Split(spl2).Select(Uri.UnescapeDataString).ToArray();
                 if(items.Length != 2)
                 {
                     continue;
