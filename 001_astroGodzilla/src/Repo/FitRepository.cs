@@ -165,8 +165,6 @@ namespace astroGodzilla.Repo
 
         public astroGodzilla.Entity.fit load(long id)
         {
-            astroGodzilla.Entity.fit  fit = new astroGodzilla.Entity.fit();
-
             try
             {
                 SQLiteCommand command = new SQLiteCommand("SELECT rowid, * FROM fit WHERE rowid = @id", Globals.db.conn);

@@ -98,8 +98,6 @@ namespace astroGodzilla.Repo
         /// </summary>
         public astroGodzilla.Entity.how load(long id)
         {
-            astroGodzilla.Entity.how how = new astroGodzilla.Entity.how();
-
             using SQLiteCommand command = new SQLiteCommand("SELECT rowid, * FROM how WHERE rowid = @id;", Globals.db.conn);
             command.Parameters.Add(new SQLiteParameter("@id", id));
             using SQLiteDataReader result = command.ExecuteReader();

@@ -58,15 +58,15 @@ namespace astroGodzilla.Repo
             command.CommandText = "SELECT * from SAC WHERE OBJECT = @object or OTHER = @object limit 1";
             command.Parameters.Add(new SQLiteParameter("@object", obj));
 
-            using SQLiteDataReader result2 = command.ExecuteReader();
+            using SQLiteDataReader reader = command.ExecuteReader();
 
             Dictionary<string, string> coordinates = new Dictionary<string, string>();
 
             // An unknown object yields an empty dictionary, with no "ra" or "dec" keys.
-            if (result2.Read())
+            if (reader.Read())
             {
-                coordinates["ra"] = result2["RA"].ToString();
-                coordinates["dec"] = result2["DEC"].ToString();
+                coordinates["ra"] = reader["RA"].ToString();
+                coordinates["dec"] = reader["DEC"].ToString();
             }
 
             return coordinates;

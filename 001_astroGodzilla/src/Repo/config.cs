@@ -75,8 +75,6 @@ namespace astroGodzilla.Repo
 
         public object load(string id)
         {
-            astroGodzilla.Entity.config c = new astroGodzilla.Entity.config();
-
             SQLiteCommand command = Globals.db.conn.CreateCommand();
             command.CommandText = "SELECT * FROM config WHERE name = @name";
             command.Parameters.Add(new SQLiteParameter("@name", id));

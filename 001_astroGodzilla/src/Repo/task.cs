@@ -86,7 +86,6 @@ namespace astroGodzilla.Repo
                 cmd.Parameters.Add(new SQLiteParameter("@id", task.id));
 
                 cmd.ExecuteNonQuery();
-                cmd.ExecuteNonQuery();
             }
             catch (SQLiteException e)
             {
@@ -187,7 +186,6 @@ namespace astroGodzilla.Repo
         load(
             long id)
         {
-            astroGodzilla.Entity.task task = new Entity.task();
             using SQLiteCommand cmd = new SQLiteCommand("SELECT rowid, * FROM task WHERE rowid = @id;",
                 Globals.db.conn);
             cmd.Parameters.Add(new SQLiteParameter("@id", id));
@@ -234,16 +232,16 @@ namespace astroGodzilla.Repo
             // An empty or trailing-comma "how" value gives empty pieces, which are skipped; for
             // example "3,7," loads methods 3 and 7.
             string[] hows = record["how"].ToString().Split(',');
-            foreach(string idTask in hows)
+            foreach(string idHow in hows)
             {
-                if(idTask == "")
+                if(idHow == "")
                 {
                     continue;
                 }
 
                 // Each id loads its method through a further query, so a task with many methods
                 // costs one lookup per id.
-                task.how.Add(howRepo.load(Convert.ToInt32(idTask)));
+                task.how.Add(howRepo.load(Convert.ToInt32(idHow)));
             }
 
             FitRepository fitRepo = new FitRepository();
