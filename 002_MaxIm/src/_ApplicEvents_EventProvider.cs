@@ -22,7 +22,7 @@ internal sealed partial class _ApplicEvents_EventProvider : _ApplicEvents_Event,
 		IConnectionPoint? pCP = null;
 		Guid riid = new Guid(new byte[] { 181, 12, 43, 228, 40, 46, 67, 66, 137, 212, 42, 14, 80, 238, 139, 66 });
 		m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
-		m_ConnectionPoint = (IConnectionPoint)pCP;
+		m_ConnectionPoint = pCP;
 		m_aEventSinkHelpers = new ArrayList();
 	}
 
@@ -56,7 +56,7 @@ internal sealed partial class _ApplicEvents_EventProvider : _ApplicEvents_Event,
 			}
 
 			int count = m_aEventSinkHelpers.Count;
-			int num = 0;
+			int index = 0;
 			if (0 >= count)
 			{
 				return;
@@ -64,10 +64,10 @@ internal sealed partial class _ApplicEvents_EventProvider : _ApplicEvents_Event,
 
 			while (true)
 			{
-				_ApplicEvents_SinkHelper? obj = (_ApplicEvents_SinkHelper?)m_aEventSinkHelpers[num];
-				if (obj!.m_NotifyDelegate != null && ((obj!.m_NotifyDelegate!.Equals(handler)) ? true : false))
+				_ApplicEvents_SinkHelper? obj = (_ApplicEvents_SinkHelper?)m_aEventSinkHelpers[index];
+				if (obj!.m_NotifyDelegate != null && obj.m_NotifyDelegate.Equals(handler))
 				{
-					m_aEventSinkHelpers.RemoveAt(num);
+					m_aEventSinkHelpers.RemoveAt(index);
 					m_ConnectionPoint!.Unadvise(obj.m_dwCookie);
 					if (count > 1)
 					{
@@ -83,8 +83,8 @@ internal sealed partial class _ApplicEvents_EventProvider : _ApplicEvents_Event,
 					break;
 				}
 
-				num++;
-				if (num >= count)
+				index++;
+				if (index >= count)
 				{
 					return;
 				}

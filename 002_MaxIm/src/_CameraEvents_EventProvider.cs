@@ -22,7 +22,7 @@ internal sealed partial class _CameraEvents_EventProvider : _CameraEvents_Event,
 		IConnectionPoint? pCP = null;
 		Guid riid = new(new byte[] { 224, 20, 20, 245, 197, 113, 70, 74, 158, 219, 208, 234, 0, 67, 142, 165 });
 		m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
-		m_ConnectionPoint = (IConnectionPoint)pCP;
+		m_ConnectionPoint = pCP;
 		m_aEventSinkHelpers = new ArrayList();
 	}
 
@@ -56,7 +56,7 @@ internal sealed partial class _CameraEvents_EventProvider : _CameraEvents_Event,
 			}
 
 			int count = m_aEventSinkHelpers.Count;
-			int num = 0;
+			int index = 0;
 			if (0 >= count)
 			{
 				return;
@@ -64,10 +64,10 @@ internal sealed partial class _CameraEvents_EventProvider : _CameraEvents_Event,
 
 			while (true)
 			{
-				_CameraEvents_SinkHelper? obj = (_CameraEvents_SinkHelper?)m_aEventSinkHelpers[num];
-				if (obj!.m_NotifyDelegate != null && ((obj!.m_NotifyDelegate!.Equals(handler)) ? true : false))
+				_CameraEvents_SinkHelper? obj = (_CameraEvents_SinkHelper?)m_aEventSinkHelpers[index];
+				if (obj!.m_NotifyDelegate != null && obj.m_NotifyDelegate.Equals(handler))
 				{
-					m_aEventSinkHelpers.RemoveAt(num);
+					m_aEventSinkHelpers.RemoveAt(index);
 					m_ConnectionPoint!.Unadvise(obj.m_dwCookie);
 					// count was read before RemoveAt, so count 1 means no sinks remain and the
 					// connection point is released; the next add calls Init again.
@@ -81,8 +81,8 @@ internal sealed partial class _CameraEvents_EventProvider : _CameraEvents_Event,
 					break;
 				}
 
-				num++;
-				if (num >= count)
+				index++;
+				if (index >= count)
 				{
 					return;
 				}

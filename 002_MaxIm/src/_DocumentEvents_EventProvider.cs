@@ -22,7 +22,7 @@ internal sealed partial class _DocumentEvents_EventProvider : _DocumentEvents_Ev
 		IConnectionPoint? pCP = null;
 		Guid riid = new(new byte[] { 9, 205, 202, 194, 72, 218, 65, 71, 145, 14, 222, 251, 65, 61, 240, 42 });
 		m_ConnectionPointContainer.FindConnectionPoint(ref riid, out pCP);
-		m_ConnectionPoint = (IConnectionPoint)pCP;
+		m_ConnectionPoint = pCP;
 		m_aEventSinkHelpers = new ArrayList();
 	}
 
@@ -57,7 +57,7 @@ internal sealed partial class _DocumentEvents_EventProvider : _DocumentEvents_Ev
 
 			// Only the first sink whose delegate equals handler is removed.
 			int count = m_aEventSinkHelpers.Count;
-			int num = 0;
+			int index = 0;
 			if (0 >= count)
 			{
 				return;
@@ -65,10 +65,10 @@ internal sealed partial class _DocumentEvents_EventProvider : _DocumentEvents_Ev
 
 			while (true)
 			{
-				_DocumentEvents_SinkHelper? obj = (_DocumentEvents_SinkHelper?)m_aEventSinkHelpers[num];
-				if (obj!.m_NotifyDelegate != null && ((obj!.m_NotifyDelegate!.Equals(handler)) ? true : false))
+				_DocumentEvents_SinkHelper? obj = (_DocumentEvents_SinkHelper?)m_aEventSinkHelpers[index];
+				if (obj!.m_NotifyDelegate != null && obj.m_NotifyDelegate.Equals(handler))
 				{
-					m_aEventSinkHelpers.RemoveAt(num);
+					m_aEventSinkHelpers.RemoveAt(index);
 					m_ConnectionPoint!.Unadvise(obj.m_dwCookie);
 					if (count > 1)
 					{
@@ -82,8 +82,8 @@ internal sealed partial class _DocumentEvents_EventProvider : _DocumentEvents_Ev
 					break;
 				}
 
-				num++;
-				if (num >= count)
+				index++;
+				if (index >= count)
 				{
 					return;
 				}
