@@ -194,12 +194,8 @@ namespace astroGodzilla
             {
                 double max = 5;
                 // Offsets are clamped to -5..5, so the point stays inside the box.
-                Double dx = (Globals.god.phd.dx > max)
-                    ? max
-                    : Math.Max(-max, Globals.god.phd.dx);
-                Double dy = (Globals.god.phd.dy > max)
-                    ? max
-                    : Math.Max(-max, Globals.god.phd.dy);
+                Double dx = Math.Max(-max, Math.Min(max, Globals.god.phd.dx));
+                Double dy = Math.Max(-max, Math.Min(max, Globals.god.phd.dy));
 
                 // Colour thresholds use the clamped total offset: above 2 pink, above 1 yellow,
                 // otherwise green.
